@@ -29,7 +29,7 @@ public class GameController : MonoBehaviour {
     bool bombActive = true;
     bool doubleActive = true;
     bool timeAddActive = true;
-    bool bubbubActive = true;
+    bool bigBubbleActive = true;
 
     public float rushTimeLeft = 5;
     public bool rushActive;
@@ -108,10 +108,10 @@ public class GameController : MonoBehaviour {
         timeAddActive = true;
     }
 
-    IEnumerator bubbubWait()
+    IEnumerator bigBubbleWait()
     {
         yield return new WaitForSeconds(15);
-        bubbubActive = true;
+        bigBubbleActive = true;
     }
 
     void Start () {
@@ -157,11 +157,11 @@ public class GameController : MonoBehaviour {
                     timeAddActive = false;
                     StartCoroutine(timeAddWait());
                 }
-                else if (randomRate > .3 && bubbubActive == true && rushActive == false)
+                else if (randomRate > .3 && bigBubbleActive == true && rushActive == false)
                 {
                     newPop = Instantiate(bubbubToSpawn, new Vector3((float)(rand.NextDouble() * 14 - 7), -6, 0), default(Quaternion));
-                    bubbubActive = false;
-                    StartCoroutine(bubbubWait());
+                    bigBubbleActive = false;
+                    StartCoroutine(bigBubbleWait());
                 }
                 else
                 {
